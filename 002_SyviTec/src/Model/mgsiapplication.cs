@@ -343,6 +343,7 @@ namespace SyviTec.Model
             {
                 using (var zipCreator = new ZipCreator())
                 {
+                    zipCreator.ProgressChanged += OnAddFilesToArchiveStatusChanged;
                     zipCreator.AddDirectory(MGsiCoreEnvironment.TempPath);
 
                     zipCreator.CompressToFile(_reportArchivePath);

@@ -54,6 +54,9 @@ namespace SyviTec.RegistryImages
         public RegistryTreeImage ImporRegistryTreeImage()
         {
             RegistryTreeImage registryTreeImage = new RegistryTreeImage();
+            // A value line before the first key line of these lines must not join the last key of an
+            // earlier import.
+            _lastRegKey = null;
 
             IEnumerator<string> linesEnum = Lines.GetEnumerator();
 

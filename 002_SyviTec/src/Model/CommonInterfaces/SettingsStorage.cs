@@ -1,3 +1,5 @@
+using SyviTec.Model.ModulesInfrastructure;
+
 namespace SyviTec.Model.CommonInterfaces
 {
     public abstract class SettingsStorage

@@ -6,9 +6,10 @@ namespace SyviTec.Model.CommonUtilites
     public class CommonConstants
     {
         /// <summary>
-        /// Parent of the system folder, e.g. C:\Windows\System32 gives C:\Windows.
+        /// Read from the windir environment variable, e.g. C:\Windows; null when that variable is not
+        /// defined.
         /// </summary>
-        public static readonly string WindowsPath = Directory.GetParent(global::System.Environment.GetFolderPath(global::System.Environment.SpecialFolder.System)).FullName;
+        public static readonly string WindowsPath = global::System.Environment.GetEnvironmentVariable("windir");
         /// <summary>
         /// Drive root of the Windows folder, e.g. C:\Windows gives C:\, used as the base for the
         /// Program Files paths below.

@@ -112,7 +112,7 @@ namespace SyviTec.Model.CommonUtilites.StandardClassesExtensions
         /// <param name="pattern">c:\test\win\*.exe</param>
         /// <param name="searchOptionrOption"></param>
         /// <returns></returns>
-        public static IEnumerable<string> GetFilesByPattern(string pattern, SearchOption searchOptionrOption = SearchOption.TopDirectoryOnly)
+        public static IEnumerable<string> GetFilesByPattern(this string pattern, SearchOption searchOptionrOption = SearchOption.TopDirectoryOnly)
         {
             // The directory part may hold wildcards itself; every matching folder is searched for
             // the file part.
@@ -131,8 +131,7 @@ namespace SyviTec.Model.CommonUtilites.StandardClassesExtensions
                 catch (Exception ex)
                 {
                     Logger.WriteWarning("An exception skipped: {0}", ex);
-                    // The format has two placeholders but three arguments, so basePath is not
-                    // printed.
+                    // The first empty string is the category, so {0} is empty and {1} is basePath.
                     Logger.WriteLine("{0} for files search for path {1}", String.Empty, String.Empty, basePath);
                 }
             }
@@ -238,7 +237,7 @@ namespace SyviTec.Model.CommonUtilites.StandardClassesExtensions
         /// Splits a full path at its last separator. Throws a plain Exception when the input has no
         /// separator; the defaults set below are then never returned.
         /// </summary>
-        public static void GetFilePathAndNameUnsafe(string fullFileName, out string filePath, out string fileName, out char dirSep)
+        public static void GetFilePathAndNameUnsafe(this string fullFileName, out string filePath, out string fileName, out char dirSep)
         {
             filePath = fileName = String.Empty;
             dirSep = Path.DirectorySeparatorChar; //Set default value.
@@ -391,7 +390,7 @@ namespace SyviTec.Model.CommonUtilites.StandardClassesExtensions
         /// </summary>
         /// <param name="filePath"> Path to file or folder.</param>
         /// <returns></returns>
-        public static string GetLastBaseDirectoryForFile(string filePath)
+        public static string GetLastBaseDirectoryForFile(this string filePath)
         {
             // Returns the name of the folder directly holding the path, e.g. C:\a\b\c.txt gives b.
             string baseDirName = Path.GetDirectoryName(filePath).AfterLast(GetDirSeparator(filePath));

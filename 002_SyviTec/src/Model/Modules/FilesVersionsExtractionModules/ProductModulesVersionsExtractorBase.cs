@@ -41,7 +41,7 @@ namespace SyviTec.Model.Modules.FilesVersionsExtractionModules
             {
                 // Redirection is disabled only on 64-bit Windows. On a 32-bit system the same
                 // search runs unchanged.
-                if (NativeMethods.Is64BitOperatingSystem)
+                if (Wow64FsRedirectionDisabler.Is64BitOperatingSystem)
                 {
                     using (new Wow64FsRedirectionDisabler())
                     {

@@ -1,0 +1,4 @@
+namespace SyviTec.Model.EventsSystem.EventArgs
+{
+    public delegate void DataExtractionProgressChangedDelegate(object sender, DataExtractionProgressChangedEventArgs e);
+}

@@ -1,0 +1,7 @@
+namespace SyviTec.RegistryImages
+{
+    public interface IRegistryTreeImageExporter
+    {
+        void ExportRegistryTreeImage(RegistryTreeImage image);
+    }
+}

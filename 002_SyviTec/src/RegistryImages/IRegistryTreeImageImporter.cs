@@ -1,0 +1,7 @@
+namespace SyviTec.RegistryImages
+{
+    public interface IRegistryTreeImageImporter
+    {
+        RegistryTreeImage ImporRegistryTreeImage();
+    }
+}
