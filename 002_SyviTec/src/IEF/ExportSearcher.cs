@@ -16,7 +16,7 @@ namespace SyviTec.IEF
         public IEnumerable<T> Search()
         {
             return typeof(T).Assembly.GetTypes()
-                .Where(type => !type.IsAbstract && typeof(T).IsAssignableFrom(type) &&
+                .Where(type => !type.IsAbstract &&
                                type.GetCustomAttributes(typeof(ExportAttribute), false)
                                    .Cast<ExportAttribute>()
                                    .Any(export => export.ContractType == typeof(T)))

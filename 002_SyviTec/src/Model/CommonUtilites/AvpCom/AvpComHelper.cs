@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -36,7 +35,7 @@ namespace SyviTec.Model.CommonUtilites.AvpCom
         public static IEnumerable<string> GetAvailableProfilesForAvpCommand(string avpComFileName, string option, out bool isValidCommand)
         {
             var lines = CommandPromptUtils.GetProgramOutput(avpComFileName, "HELP " + option)
-                .Split(new[] { Environment.NewLine, "\n" }, StringSplitOptions.None)
+                .Split('\n')
                 .Select(line => line.Trim())
                 .ToList();
 
