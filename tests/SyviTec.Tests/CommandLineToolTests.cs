@@ -67,6 +67,7 @@ namespace SyviTec.Tests
 
                 Assert.Equal(new[] { "Scan_My_Computer_settings:", "Updater_settings:" }, lines.Where(line => line.EndsWith("_settings:")));
                 Assert.Contains("[Updater]", lines);
+                Assert.Equal(new[] { "Level=16", "Level=7" }, lines.Where(line => line.StartsWith("Level=")));
                 Assert.Empty(Directory.GetFiles(CommonConstants.LocalTempPath, "*_settings.txt"));
             }
         }

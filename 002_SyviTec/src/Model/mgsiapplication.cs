@@ -378,11 +378,9 @@ namespace SyviTec.Model
                 UnSubscribeModuleProgressListener(CurrentModuleProgressChanged);
                 Logger.WriteLog("UnSubscribeModuleProgressListener completed.");
 
+                Logger.WriteLog("Exit from critical area...");
                 Logger.WriteLog("Raise OnDataExtractionCompleted()");
                 OnDataExtractionCompleted();
-                Logger.WriteLog("Raised event OnDataExtractionCompleted()");
-
-                Logger.WriteLog("Exit from critical area...");
             }
             catch (Exception ex)
             {

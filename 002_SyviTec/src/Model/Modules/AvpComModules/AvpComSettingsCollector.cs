@@ -111,7 +111,7 @@ namespace SyviTec.Model.Modules.AvpComModules
 
                 File.AppendAllText(outputFileName, CommonConstants.LogSeparator);
                 File.AppendAllText(outputFileName,
-                    string.Join(Environment.NewLine, tempFileContents));
+                    string.Join(Environment.NewLine, tempFileContents) + Environment.NewLine);
                 File.AppendAllText(outputFileName, CommonConstants.LogSeparator);
             }
         }
