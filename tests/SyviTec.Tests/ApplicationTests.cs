@@ -88,6 +88,42 @@ namespace SyviTec.Tests
             Assert.DoesNotContain("Finished module: " + failing.ModuleName, log);
             Assert.NotEmpty(later);
             Assert.All(later, module => Assert.Contains("Starting module: " + module.ModuleName, log));
+
+            // A later run on the same application reports its own errors only.
+            var errors = application.OccurredException.InnerExceptions.Count;
+            TestEnvironment.RunToEnd(application, Path.Combine(TestEnvironment.NewFolder(), "again.zip"));
+            Assert.Equal(errors, application.OccurredException.InnerExceptions.Count);
+        }
+
+        [Fact]
+        public void StartAskedWhileArchivingIsIgnored()
+        {
+            var setupLog = Path.Combine(CommonConstants.WindowsPath, "inf", "setupapi.second.log");
+            TestEnvironment.WriteFile(setupLog, "second start");
+            try
+            {
+                var application = TestEnvironment.NewApplication();
+                var folder = TestEnvironment.NewFolder();
+                var second = Path.Combine(folder, "second.zip");
+                var asked = 0;
+                // The archive step names the entry it adds; the first such report asks for a new run.
+                application.DataExtractingStatusChanged += (sender, args) =>
+                {
+                    if (application.CurrentActionName.StartsWith("Adding ") && Interlocked.Exchange(ref asked, 1) == 0)
+                        application.StartExtractData(second);
+                };
+
+                TestEnvironment.RunToEnd(application, Path.Combine(folder, "report.zip"));
+
+                Assert.Equal(1, asked);
+                Assert.Contains("Setupapi/setupapi.second.log", TestEnvironment.EntryNames(Path.Combine(folder, "report.zip")));
+                Assert.False(application.IsExtractDataRunning);
+                Assert.False(File.Exists(second));
+            }
+            finally
+            {
+                File.Delete(setupLog);
+            }
         }
 
         [Fact]
@@ -106,7 +142,7 @@ namespace SyviTec.Tests
 
                 Assert.Contains("Setupapi/setupapi.archive.log", TestEnvironment.EntryNames(report));
                 Assert.Contains("GetSystemInfoCore.log", TestEnvironment.EntryNames(report));
-                // Disabled modules keep the module share under 100, so 100 comes from the archive.
+                // The module shares and the archive each end at 100.
                 Assert.True(SpinWait.SpinUntil(() => progress.Contains(100), 5000));
                 Assert.All(progress, percent => Assert.InRange(percent, 0, 100));
             }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -36,10 +37,12 @@ namespace SyviTec.Tests
             }
         }
 
-        private static string[] RunModule(string className)
+        private static string[] RunModule(string className, List<int> progress = null)
         {
             var module = TestEnvironment.Module(TestEnvironment.NewApplication(), className);
             module.LogFileBasePath = TestEnvironment.NewFolder();
+            if (progress != null)
+                module.DataExtractionProgressChanged += (sender, args) => progress.Add(args.Progress);
 
             module.StartDataExtraction();
 
@@ -51,10 +54,13 @@ namespace SyviTec.Tests
         {
             using (new AvpComStandIn("Scan_My_Computer", "Updater"))
             {
-                var lines = RunModule("AvpComStatisticsCollector");
+                var progress = new List<int>();
+                var lines = RunModule("AvpComStatisticsCollector", progress);
 
                 Assert.Equal(new[] { "Scan_My_Computer:", "Updater:" }, lines.Where(line => line.EndsWith(":")));
                 Assert.Equal(2, lines.Count(line => line == "Settings: 2"));
+                Assert.Equal(progress.OrderBy(percent => percent), progress);
+                Assert.Equal(100, progress.Last());
             }
         }
 

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
@@ -5,6 +6,7 @@ using System.Linq;
 using SyviTec.Model;
 using SyviTec.Model.CommonUtilites;
 using SyviTec.Model.CommonUtilites.StandardClassesExtensions;
+using SyviTec.Model.Modules.FilesProcessingModules.FilesCollectionModules;
 using SyviTec.Model.Modules.FilesProcessingModules.FilesListCollecting;
 using SyviTec.Model.Modules.FilesProcessingModules.ServiceStuctures;
 using SyviTec.Model.Modules.FilesVersionsExtractionModules;
@@ -57,6 +59,19 @@ namespace SyviTec.Tests
             }
         }
 
+        /// <summary>
+        /// The copying modules' base with a template that names no destination folder.
+        /// </summary>
+        private class TemplateWithoutDestination : FilesEntitiesCollectBase
+        {
+            public string Pattern;
+
+            protected override List<SearchFileInfo> FilesToCollect
+            {
+                get { return new List<SearchFileInfo> { new SearchFileInfo(Pattern, null, false) }; }
+            }
+        }
+
         [Fact]
         public void SetupLogsAreCopiedAndSameNamesKeptApart()
         {
@@ -85,6 +100,18 @@ namespace SyviTec.Tests
                 foreach (var source in sources)
                     File.Delete(source);
             }
+        }
+
+        [Fact]
+        public void TemplateWithoutDestinationCopiesIntoTheModuleFolder()
+        {
+            var folder = TestEnvironment.NewFolder();
+            TestEnvironment.WriteFile(Path.Combine(folder, "source", "a.log"), "a");
+            var collect = new TemplateWithoutDestination { Pattern = Path.Combine(folder, "source", "*.log"), LogFileBasePath = Path.Combine(folder, "out") };
+
+            collect.StartDataExtraction();
+
+            Assert.Equal("a", File.ReadAllText(Path.Combine(folder, "out", "a.log")));
         }
 
         [Fact]
@@ -130,6 +157,26 @@ namespace SyviTec.Tests
             var found = (folder + "/*/sub/*.txt").GetFilesByPattern();
 
             Assert.Equal(expected, found.OrderBy(file => file));
+        }
+
+        [Fact]
+        public void FilePatternWithAllDirectoriesSearchesBelowAFolderAtTheRoot()
+        {
+            var programFilesCreated = !Directory.Exists(CommonConstants.ProgramFiles);
+            var name = Guid.NewGuid().ToString("N") + ".txt";
+            var testFolder = Path.Combine(CommonConstants.ProgramFiles, "Test " + Guid.NewGuid().ToString("N"));
+            var file = Path.Combine(testFolder, "sub", name);
+            TestEnvironment.WriteFile(file, "x");
+            try
+            {
+                var found = Path.Combine(CommonConstants.ProgramFiles, name).GetFilesByPattern(SearchOption.AllDirectories);
+
+                Assert.Equal(new[] { file }, found);
+            }
+            finally
+            {
+                Directory.Delete(programFilesCreated ? CommonConstants.ProgramFiles : testFolder, true);
+            }
         }
     }
 }

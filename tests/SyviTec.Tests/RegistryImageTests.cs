@@ -2,7 +2,9 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Resources;
+using Microsoft.Win32;
 using SyviTec.Model;
+using SyviTec.Model.CommonUtilites.WinRegistry;
 using SyviTec.RegistryImages;
 using Xunit;
 
@@ -92,6 +94,36 @@ namespace SyviTec.Tests
             Assert.Contains("@=\"DEFAULT TEXT\"", exported);
             Assert.Contains("\"COUNT\"=DWORD:0000002A", exported);
             Assert.Equal(exported, again);
+        }
+
+        [Fact]
+        public void IeBranchExportThatCannotRunFailsTheModule()
+        {
+            // regedit and the kernel32 redirection switch are not on this machine.
+            var module = TestEnvironment.Module(TestEnvironment.NewApplication(), "MSIERegistryPathExtractor");
+            module.LogFileBasePath = TestEnvironment.NewFolder();
+
+            Assert.ThrowsAny<Exception>(() => module.StartDataExtraction());
+        }
+
+        [Fact]
+        public void KeyPathsOfTheGivenBranchAreListedOncePerCall()
+        {
+            const string branch = @"HKCU\Software\SyviTecTest";
+            WinRegistry.CreateKey(branch + @"\A\Inner").Dispose();
+            WinRegistry.CreateKey(branch + @"\B").Dispose();
+            try
+            {
+                // Mono's registry gives the names in lower case.
+                var expected = new[] { "", @"\A", @"\A\Inner", @"\B" }.Select(key => @"HKEY_CURRENT_USER\Software\SyviTecTest" + key);
+
+                Assert.Equal(expected, WinRegistry.GetAllRegistryKeyPaths(branch, Wow3264Redirection.WithRedirection).OrderBy(key => key), StringComparer.OrdinalIgnoreCase);
+                Assert.Equal(expected, WinRegistry.GetAllRegistryKeyPaths(branch, Wow3264Redirection.WithRedirection).OrderBy(key => key), StringComparer.OrdinalIgnoreCase);
+            }
+            finally
+            {
+                Registry.CurrentUser.DeleteSubKeyTree(@"Software\SyviTecTest");
+            }
         }
 
         [Fact]

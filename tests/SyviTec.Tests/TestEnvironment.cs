@@ -55,9 +55,11 @@ namespace SyviTec.Tests
         {
             using (var completed = new ManualResetEventSlim())
             {
-                application.DataExtractionCompleted += (sender, args) => completed.Set();
+                EventHandler setCompleted = (sender, args) => completed.Set();
+                application.DataExtractionCompleted += setCompleted;
                 application.StartExtractData(reportPath);
                 Assert.True(completed.Wait(TimeSpan.FromMinutes(2)), "The run did not complete.");
+                application.DataExtractionCompleted -= setCompleted;
             }
         }
 

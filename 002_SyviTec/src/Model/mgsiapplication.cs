@@ -185,20 +185,22 @@ namespace SyviTec.Model
         }
 
         /// <summary>
-        /// The lock and the IsBusy check ignore a second start while extraction is running.
-        /// Progress and the temp folders are reset before the worker starts.
+        /// The lock and the IsBusy check ignore a second start while extraction or archiving is
+        /// running. Progress, the collected errors and the temp folders are reset before the
+        /// worker starts.
         /// </summary>
         private void TryExtractData(string reportArchivePath)
         {
             lock (_syncRoot)
             {
-                if (!_dataExtractionBgWorker.IsBusy)
+                if (!IsExtractDataRunning)
                 {
                     _reportArchivePath = reportArchivePath;
                     Logger.WriteLog("Enter to critical area...");
                     CurrentActionName = string.Empty;
                     CurrentModuleProgress = 0;
                     CommonDataExtractionProgress = 0;
+                    _exceptions.Clear();
                     MGsiEnvironment.ClearTempEnvironment();
                     _dataExtractionBgWorker.RunWorkerAsync();
                 }
@@ -234,8 +236,8 @@ namespace SyviTec.Model
         {
             var tempPercent = (decimal)0;
             // Each module's share of the overall progress is 100 divided by the module count. For
-            // example, 4 modules give 25 each, so progress goes 0, 25, 50, 75, 100. Disabled
-            // modules are still counted, so their share is never added.
+            // example, 4 modules give 25 each, so progress goes 0, 25, 50, 75, 100. A disabled
+            // module's share is added when it is skipped.
             var percentagePerModule = (decimal)ThreadWaitTimeout / _modules.Count();
 
             _dataExtractionBgWorker.ReportProgress(Convert.ToInt32(tempPercent));
@@ -250,6 +252,8 @@ namespace SyviTec.Model
                 {
                     if (!module.Enabled)
                     {
+                        tempPercent += percentagePerModule;
+                        _dataExtractionBgWorker.ReportProgress((int)Math.Floor(tempPercent));
                         continue;
                     }
 
@@ -297,6 +301,7 @@ namespace SyviTec.Model
 
             if (e.Cancelled)
             {
+                UnSubscribeModuleProgressListener(CurrentModuleProgressChanged);
                 OnDataExtractionCompleted();
                 return;
             }
@@ -373,8 +378,8 @@ namespace SyviTec.Model
                     _exceptions.Add(e.Error);
 
                 Logger.WriteLog("UnSubscribeModuleProgressListener start...");
-                // Module listeners are detached only here, after archiving ends. A cancelled
-                // extraction returns before this point and leaves them attached.
+                // Module listeners are detached here, after archiving ends, or when a cancelled
+                // extraction completes.
                 UnSubscribeModuleProgressListener(CurrentModuleProgressChanged);
                 Logger.WriteLog("UnSubscribeModuleProgressListener completed.");
 

@@ -47,7 +47,7 @@ namespace SyviTec.RegistryImages
         /// <summary>
         /// This is the key that the following value lines are added to. Every key line replaces it.
         /// </summary>
-        private static RegistryKeyNode _lastRegKey;
+        private RegistryKeyNode _lastRegKey;
 
         public IEnumerable<string> Lines { get; set; }
 
@@ -121,7 +121,7 @@ namespace SyviTec.RegistryImages
             } while (linesEnum.MoveNext());
         }
 
-        private static void ParseLine(RegistryTreeImage image, string line)
+        private void ParseLine(RegistryTreeImage image, string line)
         {
             // A line that is neither a key nor a value aborts the whole import with
             // ArgumentException.

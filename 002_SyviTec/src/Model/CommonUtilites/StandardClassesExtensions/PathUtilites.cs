@@ -62,34 +62,30 @@ namespace SyviTec.Model.CommonUtilites.StandardClassesExtensions
         }
 
         /// <summary>
-        /// The first pattern only opens the search handle and adds its first match. Each later
-        /// pattern is not searched; it drains the remaining matches of that first search. Only bare
-        /// file names are returned, and the handle is never closed here.
+        /// Each pattern opens its own search handle, which is closed after its matches are read.
+        /// Only bare file names are returned.
         /// </summary>
         public static IEnumerable<string> GetFilesByPatternsNative(IEnumerable<string> patterns)
         {
             var filePaths = new List<string>();
-            IntPtr searchHandle = IntPtr.Zero;
 
             foreach (string filePattern in patterns)
             {
                 NativeMethods.Win32FindData fileData;
 
-                if (searchHandle.Equals(IntPtr.Zero))
+                IntPtr searchHandle = NativeMethods.FindFirstFile(filePattern, out fileData);
+                if (searchHandle.Equals(NativeMethods.InvalidHandleValue))
                 {
-                    searchHandle = NativeMethods.FindFirstFile(filePattern, out fileData);
-                    if (!searchHandle.Equals(IntPtr.Zero))
-                    {
-                        filePaths.Add(fileData.cFileName);
-                    }
-
                     continue;
                 }
 
+                filePaths.Add(fileData.cFileName);
                 while (NativeMethods.FindNextFile(searchHandle, out fileData))
                 {
                     filePaths.Add(fileData.cFileName);
                 }
+
+                NativeMethods.FindClose(searchHandle);
             }
 
             return filePaths;
@@ -216,16 +212,16 @@ namespace SyviTec.Model.CommonUtilites.StandardClassesExtensions
         }
 
         /// <summary>
-        /// True when cNum is the last part, the next part is empty, or the next part is a final
-        /// "*", but only with TopDirectoryOnly; with AllDirectories it is always false.
+        /// True when cNum is the last part; with TopDirectoryOnly also when the next part is empty
+        /// or is a final "*".
         /// </summary>
         private static bool IsThisLevelOfDirHierarchyLast(string[] pathParts, int cNum, SearchOption searchOptionrOption)
         {
             int nextIndex = cNum + 1;
             // When cNum is the last index the first test short-circuits, so pathParts[nextIndex]
             // is never read out of range.
-            if ((cNum == pathParts.Length - 1|| String.IsNullOrEmpty(pathParts[nextIndex]) ||
-                    (pathParts[nextIndex] == "*" && nextIndex == pathParts.Length - 1)) && searchOptionrOption == SearchOption.TopDirectoryOnly)
+            if (cNum == pathParts.Length - 1 || ((String.IsNullOrEmpty(pathParts[nextIndex]) ||
+                    (pathParts[nextIndex] == "*" && nextIndex == pathParts.Length - 1)) && searchOptionrOption == SearchOption.TopDirectoryOnly))
             {
                 return true;
             }
@@ -276,7 +272,8 @@ namespace SyviTec.Model.CommonUtilites.StandardClassesExtensions
                     {
                         if (onlyFileLocations)
                         {
-                            filePaths.Add(Path.GetDirectoryName(file));
+                            if (!filePaths.Contains(Path.GetDirectoryName(file)))
+                                filePaths.Add(Path.GetDirectoryName(file));
                         }
                         else
                         {
@@ -310,6 +307,8 @@ namespace SyviTec.Model.CommonUtilites.StandardClassesExtensions
             AuthorizationRuleCollection rules = dirACL.GetAccessRules(true, true, typeof(NTAccount));
 
             NTAccount userIdentity = new NTAccount(userDomain, userName);
+            FileSystemRights allowedRights = 0;
+            FileSystemRights deniedRights = 0;
             foreach (FileSystemAccessRule fileSystemAccessRule in rules)
             {
                 // Ignore rules that don't apply to users.
@@ -318,20 +317,16 @@ namespace SyviTec.Model.CommonUtilites.StandardClassesExtensions
                     // Convert to NTAccount to check whether it applies to our user.
                     if (userIdentity.Translate(fileSystemAccessRule.IdentityReference.GetType()).Equals(fileSystemAccessRule.IdentityReference))
                     {
-                        // user had the rights requested:
-                        if ((requestedRights & fileSystemAccessRule.FileSystemRights) != 0)
-                        {
-                            // and the rights was 'allowed', we're done: user has the proper rights!
-                            if (fileSystemAccessRule.AccessControlType == AccessControlType.Allow)
-                            {
-                                return true;
-                            }
-                        }
+                        if (fileSystemAccessRule.AccessControlType == AccessControlType.Allow)
+                            allowedRights |= fileSystemAccessRule.FileSystemRights;
+                        else
+                            deniedRights |= fileSystemAccessRule.FileSystemRights;
                     }
                 }
             }
 
-            return false;
+            // Every requested right must be allowed, and none of them denied.
+            return (requestedRights & allowedRights) == requestedRights && (requestedRights & deniedRights) == 0;
         }
 
         /// <summary>
@@ -369,7 +364,7 @@ namespace SyviTec.Model.CommonUtilites.StandardClassesExtensions
             }
 
             // Prepare inherited rule for all subelements
-            rule = new FileSystemAccessRule(userName, userRights, inheritance, PropagationFlags.InheritOnly, AccessControlType.Allow);
+            rule = new FileSystemAccessRule(rule.IdentityReference, userRights, inheritance, PropagationFlags.InheritOnly, AccessControlType.Allow);
 
             // Apply inherited rule
             core.ModifyAccessRule(AccessControlModification.Add, rule, out modifiedSuccessfully);

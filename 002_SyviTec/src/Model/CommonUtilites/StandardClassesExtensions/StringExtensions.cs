@@ -188,7 +188,7 @@ namespace SyviTec.Model.CommonUtilites.StandardClassesExtensions
         /// <returns>Substring that is before first occurence or empty if source not contains separator.</returns>
         public static string Before(this string source, string separator)
         {
-            if (source.Contains(separator, StringComparison.InvariantCulture))
+            if (source.Contains(separator, StringComparison.Ordinal))
             {
                 return source.Substring(0, source.IndexOf(separator, StringComparison.Ordinal)).Trim();
             }
@@ -218,7 +218,7 @@ namespace SyviTec.Model.CommonUtilites.StandardClassesExtensions
         /// <returns>Substring that is before first occurence or empty if source not contains separator.</returns>
         public static string BeforeLast(this string source, string separator)
         {
-            if (source.Contains(separator, StringComparison.InvariantCulture))
+            if (source.Contains(separator, StringComparison.Ordinal))
             {
                 return source.Substring(0, source.LastIndexOf(separator, StringComparison.Ordinal)).Trim();
             }
@@ -248,7 +248,7 @@ namespace SyviTec.Model.CommonUtilites.StandardClassesExtensions
         /// <returns>Substring that is after first occurence or empty if source not contains separator.</returns>
         public static string After(this string source, string separator)
         {
-            if (source.Contains(separator, StringComparison.InvariantCulture))
+            if (source.Contains(separator, StringComparison.Ordinal))
             {
                 return source.Substring(source.IndexOf(separator, StringComparison.Ordinal) + separator.Length).Trim();
             }
@@ -278,7 +278,7 @@ namespace SyviTec.Model.CommonUtilites.StandardClassesExtensions
         /// <returns>Substring that is after first occurence or empty if source not contains separator.</returns>
         public static string AfterLast(this string source, string separator)
         {
-            if (source.Contains(separator, StringComparison.InvariantCulture))
+            if (source.Contains(separator, StringComparison.Ordinal))
             {
                 return source.Substring(source.LastIndexOf(separator, StringComparison.Ordinal) + separator.Length).Trim();
             }

@@ -9,6 +9,7 @@ namespace SyviTec.Model.CommonUtilites.WinApi
     public static class Privileges
     {
         private const uint TOKEN_ADJUST_PRIVILEGES = 0x0020;
+        private const int ERROR_NOT_ALL_ASSIGNED = 1300;
 
         /// <summary>
         /// Enables the named privilege on this process's token; throws Win32Exception with the last
@@ -35,10 +36,11 @@ namespace SyviTec.Model.CommonUtilites.WinApi
                     // 2 is SE_PRIVILEGE_ENABLED.
                     tp.Privileges[0].Attributes = 2;
 
-                    // A true return can still mean not every privilege was assigned; only the
-                    // return value is checked here.
+                    // A true return can still mean not every privilege was assigned, which the last
+                    // error tells.
                     isSuccess = Advapi32.AdjustTokenPrivileges(hToken, false, ref tp, Marshal.SizeOf(tp), IntPtr.Zero, IntPtr.Zero);
                     errorCode = Marshal.GetLastWin32Error();
+                    isSuccess = isSuccess && errorCode != ERROR_NOT_ALL_ASSIGNED;
                 }
                 // The handle is closed whether or not the lookup and adjust succeeded.
                 Kernell32.CloseHandle(hToken);

@@ -49,7 +49,7 @@ namespace SyviTec.Model.CommonUtilites.WinApi
             // the same thread.
             if (!Wow64RevertWow64FsRedirection(_oldValue))
             {
-                throw new Exception("Reversion of Wow64 FileSystem Redirection failed.", new System.ComponentModel.Win32Exception(Kernell32.GetLastError()));
+                throw new Exception("Reversion of Wow64 FileSystem Redirection failed.", new System.ComponentModel.Win32Exception());
             }
         }
 

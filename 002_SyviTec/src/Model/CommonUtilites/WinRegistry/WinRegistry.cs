@@ -16,12 +16,6 @@ namespace SyviTec.Model.CommonUtilites.WinRegistry
     /// </summary>
     public static class WinRegistry
     {
-        /// <summary>
-        /// Shared across calls and never cleared, so GetAllRegistryKeyPaths returns every key
-        /// gathered by all earlier calls too.
-        /// </summary>
-        static readonly List<string> RegistryKeysList = new List<string>();
-        
         public static string AutorunPath => "HKLM\\SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run";
 
         static readonly Dictionary<string, RegistryKey> RegistryKeysMap = new Dictionary<string, RegistryKey>(StringComparer.InvariantCultureIgnoreCase)
@@ -129,7 +123,7 @@ namespace SyviTec.Model.CommonUtilites.WinRegistry
         }
 
         /// <summary>
-        /// Opened keys are not disposed here.
+        /// The opened subkey, and the base key opened without redirection, are disposed here.
         /// </summary>
         public static bool KeyExists(string subKeyName, Wow3264Redirection redirection)
         {
@@ -138,12 +132,17 @@ namespace SyviTec.Model.CommonUtilites.WinRegistry
 
             if (redirection == Wow3264Redirection.WithoutRedirection)
             {
-                // Goes through the hive opened on the local machine name to reach the view that
-                // code path gives.
-                rootKey = RegistryKey.OpenRemoteBaseKey(RegistryKeyToRegistryHiveMap[rootKey], Environment.MachineName);
+                // Goes through the hive opened on the local machine name in its 64-bit view.
+                rootKey = RegistryKey.OpenRemoteBaseKey(RegistryKeyToRegistryHiveMap[rootKey], Environment.MachineName, RegistryView.Registry64);
             }
 
-            return rootKey.OpenSubKey(keyPath) != null;
+            using (RegistryKey subKey = rootKey.OpenSubKey(keyPath))
+            {
+                if (redirection == Wow3264Redirection.WithoutRedirection)
+                    rootKey.Dispose();
+
+                return subKey != null;
+            }
         }
 
         public static bool KeyExists(string subKeyName)
@@ -178,26 +177,28 @@ namespace SyviTec.Model.CommonUtilites.WinRegistry
         }
 
         /// <summary>
-        /// Walks the tree depth first, adding each key's full name. Nested calls always use
-        /// WithoutRedirection and open keys for writing, so the caller needs write access to the
-        /// whole subtree.
+        /// Walks the tree depth first, adding each key's full name. Nested calls use the same
+        /// redirection; WithoutRedirection opens keys for writing, so the caller then needs write
+        /// access to the whole subtree.
         /// </summary>
         public static IEnumerable<string> GetAllRegistryKeyPaths(string root, Wow3264Redirection redirection = Wow3264Redirection.WithoutRedirection)
         {
             string subKey = GetSubKeyPath(root);
-            RegistryKey key = redirection == Wow3264Redirection.WithoutRedirection
+            using (RegistryKey key = redirection == Wow3264Redirection.WithoutRedirection
                             ? OpenKey(root, redirection, true)
-                            : Registry.LocalMachine.OpenSubKey(subKey, false);
-            if (key != null)
+                            : GetRootKey(root).OpenSubKey(subKey, false))
             {
-                RegistryKeysList.Add(key.Name);
-                string[] ss = key.GetSubKeyNames();
-                foreach (string s in ss)
-                    GetAllRegistryKeyPaths(root + "\\" + s, Wow3264Redirection.WithoutRedirection);
-                return RegistryKeysList;
+                if (key != null)
+                {
+                    var registryKeysList = new List<string> { key.Name };
+                    string[] ss = key.GetSubKeyNames();
+                    foreach (string s in ss)
+                        registryKeysList.AddRange(GetAllRegistryKeyPaths(root + "\\" + s, redirection));
+                    return registryKeysList;
+                }
             }
 
-            // A missing root gives an empty array, not the shared list.
+            // A missing root gives an empty array.
             return new string[0];
         }
 
@@ -205,7 +206,8 @@ namespace SyviTec.Model.CommonUtilites.WinRegistry
         {
             using (RegistryKey rootKey = OpenKey(keyName, redirection))
             {
-                return rootKey.GetValueNames().Contains(valueName);
+                // A missing key has no record.
+                return rootKey != null && rootKey.GetValueNames().Contains(valueName);
             }
         }
 
@@ -217,9 +219,10 @@ namespace SyviTec.Model.CommonUtilites.WinRegistry
         {
             string subKeyPath = GetSubKeyPath(keyName);
             RegistryKey rootKey = GetRootKey(keyName);
-            RegistryKey subKey = rootKey.OpenSubKey(subKeyPath, true);
-
-            return subKey != null;
+            using (RegistryKey subKey = rootKey.OpenSubKey(subKeyPath, true))
+            {
+                return subKey != null;
+            }
         }
 
         public static RegistryValueKind GetValueType(string path, string valueName)
@@ -363,13 +366,13 @@ namespace SyviTec.Model.CommonUtilites.WinRegistry
             var rootKey = GetRootKey(keyName);
             var keyPath = GetSubKeyPath(keyName);
 
-            // Both branches open the same base key; the disabler acts on file system redirection
-            // only.
+            // Without redirection the 64-bit view is opened; the disabler acts on file system
+            // redirection only.
             if (redirection == Wow3264Redirection.WithoutRedirection)
             {
                 using (new Wow64FsRedirectionDisabler())
                 {
-                    rootKey = RegistryKey.OpenRemoteBaseKey(RegistryKeyToRegistryHiveMap[rootKey], Environment.MachineName);
+                    rootKey = RegistryKey.OpenRemoteBaseKey(RegistryKeyToRegistryHiveMap[rootKey], Environment.MachineName, RegistryView.Registry64);
                 }
             }
             else
@@ -377,9 +380,11 @@ namespace SyviTec.Model.CommonUtilites.WinRegistry
                 rootKey = RegistryKey.OpenRemoteBaseKey(RegistryKeyToRegistryHiveMap[rootKey], Environment.MachineName);
             }
 
-            rootKey = rootKey.CreateSubKey(keyPath);
-
-            return rootKey;
+            // Disposing the base key leaves the created subkey usable.
+            using (rootKey)
+            {
+                return rootKey.CreateSubKey(keyPath);
+            }
         }
 
         /// <summary>
@@ -390,12 +395,19 @@ namespace SyviTec.Model.CommonUtilites.WinRegistry
             var rootKey = GetRootKey(subKeyName);
             var keyPath = GetSubKeyPath(subKeyName);
 
-            // The base key is opened again on every call and is not disposed here.
+            // The base key is opened again on every call.
             RegistryKey baseKey = OpenBaseKey(rootKey, redirection);
 
             // A bare hive name returns the base key itself. OpenSubKey gives null for a missing
             // key, and callers that dereference it then throw NullReferenceException.
-            return IsRootKey(subKeyName) ? baseKey : baseKey.OpenSubKey(keyPath, writable);
+            if (IsRootKey(subKeyName))
+                return baseKey;
+
+            // Disposing the base key leaves the opened subkey usable.
+            using (baseKey)
+            {
+                return baseKey.OpenSubKey(keyPath, writable);
+            }
         }
 
         public static RegistryKey OpenKey(string keyName, RegistryKeyPermissionCheck permissionCheck, RegistryRights registryRights, Wow3264Redirection redirection = Wow3264Redirection.WithRedirection)
@@ -422,7 +434,7 @@ namespace SyviTec.Model.CommonUtilites.WinRegistry
         {
             if (redirection == Wow3264Redirection.WithoutRedirection)
             {
-                return RegistryKey.OpenRemoteBaseKey(RegistryKeyToRegistryHiveMap[rootKey], Environment.MachineName);
+                return RegistryKey.OpenRemoteBaseKey(RegistryKeyToRegistryHiveMap[rootKey], Environment.MachineName, RegistryView.Registry64);
             }
 
             using (new Wow64FsRedirectionDisabler())
@@ -487,7 +499,8 @@ namespace SyviTec.Model.CommonUtilites.WinRegistry
         }
 
         /// <summary>
-        /// Runs "regedit /e" and waits for it; the exit code is not checked.
+        /// Runs "regedit /e" and waits for it; the exit code is not checked. A failure to run it
+        /// reaches the caller.
         /// </summary>
         public static void Export(string exportPath, string registryPath)
         {
@@ -509,9 +522,8 @@ namespace SyviTec.Model.CommonUtilites.WinRegistry
                     process.WaitForExit();
                 }
             }
-            catch (Exception)
+            finally
             {
-                // The process is disposed only on failure; on success it is left to finalisation.
                 process.Dispose();
             }
 

@@ -31,7 +31,7 @@ namespace SyviTec.Model.Modules.AvpComModules
             // An empty profileName puts two spaces between the option and the path.
             string argumentsString = $@"{AvpComOption} {profileName} ""{dataFilePath}""";
 
-            var process = new Process
+            using (var process = new Process
             {
                 StartInfo = new ProcessStartInfo
                 {
@@ -41,10 +41,11 @@ namespace SyviTec.Model.Modules.AvpComModules
                     CreateNoWindow = true,
                     WorkingDirectory = CommonConstants.LocalTempPath
                 }
-            };
-
-            process.Start();
-            process.WaitForExit();
+            })
+            {
+                process.Start();
+                process.WaitForExit();
+            }
 
             // Only files the tool actually produced are added, so the merge never reads a missing
             // file.

@@ -127,7 +127,7 @@ namespace SyviTec.Model.Modules.FilesProcessingModules
         {
             Logger.WriteSeparator();
             Logger.WriteLog("List of templates to collect:");
-            foreach (SearchFileInfo t in FilesToCollect)
+            foreach (SearchFileInfo t in FilesToCollect ?? new List<SearchFileInfo>())
             {
                 Logger.WriteLine(t.ToString(), "TEMPLATE");
             }

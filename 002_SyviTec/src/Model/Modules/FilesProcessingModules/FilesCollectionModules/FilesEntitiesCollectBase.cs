@@ -51,12 +51,11 @@ namespace SyviTec.Model.Modules.FilesProcessingModules.FilesCollectionModules
 
         protected override void FilesCollectAction(string filePath, Object alternativePath)
         {
-            // A null destination argument throws NullReferenceException here, before the type
-            // check runs. Subclasses must supply a string, which may be empty.
-            if (alternativePath.GetType() != typeof (string))
+            // The destination argument is a string or null.
+            if (alternativePath != null && alternativePath.GetType() != typeof (string))
                 throw new InvalidCastException("Argument additionData may be string!");
-            // An empty alternative path means files go directly into LogFileBasePath.
-            String destinationPath = Path.Combine(LogFileBasePath, (string) alternativePath);
+            // A null or empty alternative path means files go directly into LogFileBasePath.
+            String destinationPath = Path.Combine(LogFileBasePath, (string) alternativePath ?? string.Empty);
             if (!Directory.Exists(destinationPath))
             {
                 Directory.CreateDirectory(destinationPath);
@@ -79,9 +78,9 @@ namespace SyviTec.Model.Modules.FilesProcessingModules.FilesCollectionModules
             else
             {
                 // With the base directory, the source's parent folder name becomes a subfolder.
-                // Two sources with the same parent name and file name still overwrite each other
-                // because of the overwrite flag below.
+                // Two sources with the same parent name and file name are kept apart the same way.
                 destFilePath = GetPathWithBaseDirectory(filePath, destFilePath);
+                if (File.Exists(destFilePath)) destFilePath = GetNameForDublicateFile(destFilePath);
             }
             File.Copy(filePath, destFilePath, true);
             Logger.WriteLog("Copy file from \"{0}\" to \"{1}\"", filePath, destFilePath);
@@ -121,9 +120,10 @@ namespace SyviTec.Model.Modules.FilesProcessingModules.FilesCollectionModules
             // deletes every collected file.
             IOrderedEnumerable<string> filesByLastWriteTime = _collectedFilesList.OrderByDescending(File.GetLastWriteTime);
             List<string> filesForDelete = filesByLastWriteTime.Skip(CountOfLastFilesForCollect).ToList();
-            // Deleted files stay in _collectedFilesList, so the count logged afterwards includes
-            // them.
+            // Deleted files leave _collectedFilesList, so the count logged afterwards is of the kept
+            // files.
             filesForDelete.ForEach(File.Delete);
+            _collectedFilesList.RemoveAll(filesForDelete.Contains);
         }
     }
 }
