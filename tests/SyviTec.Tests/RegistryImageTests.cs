@@ -44,7 +44,7 @@ namespace SyviTec.Tests
                 "\"Toolbar\"=\"new\"");
             var differenceFile = Path.Combine(folder, "difference", "MsIe_HKCU_SettingDifference.txt");
 
-            new RegistryTreeImageToFileExporter(differenceFile).ExportRegistryTreeImage(RegistrtryDifference.GetTreeDifference(defaults, obtained));
+            new RegistryTreeImageToFileExporter(differenceFile).ExportRegistryTreeImage(RegistryDifference.GetTreeDifference(defaults, obtained));
 
             var lines = File.ReadAllLines(differenceFile);
             Assert.Contains(@"[HKEY_CURRENT_USER\SOFTWARE\MICROSOFT\INTERNET EXPLORER\MAIN]", lines);
@@ -63,7 +63,7 @@ namespace SyviTec.Tests
             foreach (var name in new[] { "HKLM_IE_DEFAULTS", "HLCU_IE_DEFAULTS" })
             {
                 var importer = new RegistryTreeImageFromTextImporter { Lines = resources.GetString(name).Split('\n') };
-                var exported = Export(importer.ImporRegistryTreeImage());
+                var exported = Export(importer.ImportRegistryTreeImage());
 
                 Assert.Contains(exported, line => line.EndsWith(@"\SOFTWARE\MICROSOFT\INTERNET EXPLORER]"));
             }
@@ -130,13 +130,13 @@ namespace SyviTec.Tests
         public void InvalidLinesAreRefused()
         {
             var importer = new RegistryTreeImageFromTextImporter { Lines = new[] { Header, "[HKEY_CURRENT_USER\\Software]", "not a registry line" } };
-            Assert.Throws<ArgumentException>(() => importer.ImporRegistryTreeImage());
+            Assert.Throws<ArgumentException>(() => importer.ImportRegistryTreeImage());
 
             importer.Lines = new[] { Header, "\"Name\"=\"value\"", "[HKEY_CURRENT_USER\\Software]" };
-            Assert.Throws<InvalidOperationException>(() => importer.ImporRegistryTreeImage());
+            Assert.Throws<InvalidOperationException>(() => importer.ImportRegistryTreeImage());
 
             importer.Lines = new[] { Header, "[HKEY_USERS\\.DEFAULT]" };
-            Assert.Throws<InvalidOperationException>(() => importer.ImporRegistryTreeImage());
+            Assert.Throws<InvalidOperationException>(() => importer.ImportRegistryTreeImage());
         }
     }
 }

@@ -2,6 +2,6 @@ namespace SyviTec.RegistryImages
 {
     public interface IRegistryTreeImageImporter
     {
-        RegistryTreeImage ImporRegistryTreeImage();
+        RegistryTreeImage ImportRegistryTreeImage();
     }
 }

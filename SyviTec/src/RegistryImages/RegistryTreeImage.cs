@@ -31,7 +31,7 @@ namespace SyviTec.RegistryImages
 
         public static RegistryTreeImage Import(IRegistryTreeImageImporter importer)
         {
-            return importer.ImporRegistryTreeImage();
+            return importer.ImportRegistryTreeImage();
         }
 
         /// <summary>

@@ -24,14 +24,14 @@ namespace SyviTec.RegistryImages
         /// Throws FileNotFoundException when the file is missing. The whole file is read into
         /// memory before any parsing starts.
         /// </summary>
-        public RegistryTreeImage ImporRegistryTreeImage()
+        public RegistryTreeImage ImportRegistryTreeImage()
         {
             if (!File.Exists(FileName))
                 throw new FileNotFoundException(string.Format("Can't open file \"{0}\"!", FileName));
 
             string[] lines = File.ReadAllLines(FileName);
             _textImporter.Lines = lines;
-            return _textImporter.ImporRegistryTreeImage();
+            return _textImporter.ImportRegistryTreeImage();
         }
     }
 
@@ -51,7 +51,7 @@ namespace SyviTec.RegistryImages
 
         public IEnumerable<string> Lines { get; set; }
 
-        public RegistryTreeImage ImporRegistryTreeImage()
+        public RegistryTreeImage ImportRegistryTreeImage()
         {
             RegistryTreeImage registryTreeImage = new RegistryTreeImage();
             // A value line before the first key line of these lines must not join the last key of an

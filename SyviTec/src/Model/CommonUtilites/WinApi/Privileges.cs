@@ -21,7 +21,7 @@ namespace SyviTec.Model.CommonUtilites.WinApi
             // One LUID slot, matching PrivilegeCount = 1 below.
             var tp = new TOKEN_PRIVILEGES { Privileges = new LUID_AND_ATTRIBUTES[1] };
 
-            bool isSuccess = Advapi32.OpenProcessToken(Kernell32.GetCurrentProcess(), TOKEN_ADJUST_PRIVILEGES, out hToken);
+            bool isSuccess = Advapi32.OpenProcessToken(Kernel32.GetCurrentProcess(), TOKEN_ADJUST_PRIVILEGES, out hToken);
             // Read the error right after each call, before another P/Invoke can overwrite it.
             int errorCode = Marshal.GetLastWin32Error();
 
@@ -43,7 +43,7 @@ namespace SyviTec.Model.CommonUtilites.WinApi
                     isSuccess = isSuccess && errorCode != ERROR_NOT_ALL_ASSIGNED;
                 }
                 // The handle is closed whether or not the lookup and adjust succeeded.
-                Kernell32.CloseHandle(hToken);
+                Kernel32.CloseHandle(hToken);
             }
 
             if (!isSuccess)

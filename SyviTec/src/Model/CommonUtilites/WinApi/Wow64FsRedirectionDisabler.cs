@@ -66,7 +66,7 @@ namespace SyviTec.Model.CommonUtilites.WinApi
                     bool retVal;
 
                     // If the call itself fails, the process is treated as not WOW64.
-                    if (!Kernell32.IsWow64Process(p.Handle, out retVal))
+                    if (!Kernel32.IsWow64Process(p.Handle, out retVal))
                     {
                         return false;
                     }

@@ -145,7 +145,7 @@ namespace SyviTec.Model.Modules.BrowsersFeaturesExtrctionModules.MicrosoftIntern
             var defaultImage = RegistryTreeImage.Import(new RegistryTreeImageFromFileTextImporter(defaultSettingsFilePath));
 
             // The default image is passed first and the obtained image second.
-            RegistryTreeImage differentImage = RegistrtryDifference.GetTreeDifference(defaultImage, obtainedImage);
+            RegistryTreeImage differentImage = RegistryDifference.GetTreeDifference(defaultImage, obtainedImage);
             var exporter = new RegistryTreeImageToFileExporter(differenceFilePath);
             exporter.ExportRegistryTreeImage(differentImage);
         }

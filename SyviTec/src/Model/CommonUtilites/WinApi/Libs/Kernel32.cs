@@ -6,7 +6,7 @@ namespace SyviTec.Model.CommonUtilites.WinApi.Libs
     /// <summary>
     /// kernel32.dll declarations for process handles and WOW64.
     /// </summary>
-    public static class Kernell32
+    public static class Kernel32
     {
         [DllImport("kernel32.dll")]
         public static extern IntPtr GetCurrentProcess();

@@ -6,7 +6,7 @@ namespace SyviTec.RegistryImages
     /// <summary>
     /// Compares an obtained registry image with the default one.
     /// </summary>
-    public static class RegistrtryDifference
+    public static class RegistryDifference
     {
         /// <summary>
         /// Returns an image that holds, under their keys, the values only the obtained image has
