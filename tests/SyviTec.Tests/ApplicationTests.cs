@@ -63,7 +63,7 @@ namespace SyviTec.Tests
             var report = Path.Combine(TestEnvironment.NewFolder(), "report.zip");
             // Asked while the first module runs, so the modules after it are skipped.
             application.AvailableModules.First(module => module.Enabled).DataExtractionProgressChanged +=
-                (sender, args) => application.StopExtractDataRequre();
+                (sender, args) => application.StopExtractDataRequest();
 
             TestEnvironment.RunToEnd(application, report);
 

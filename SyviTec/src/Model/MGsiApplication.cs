@@ -111,11 +111,11 @@ namespace SyviTec.Model
             Configuration = new MainApplicationConfiguration(this);
             
             var searcher = new ExportSearcher<Module>();
-            var serachedModules = searcher.Search();
+            var searchedModules = searcher.Search();
 
             // OrderBy is deferred, so the modules run in ascending Priority order. Every later
             // enumeration of _modules re-sorts the search result.
-            _modules = serachedModules.OrderBy(module => module.Priority);
+            _modules = searchedModules.OrderBy(module => module.Priority);
 
             // This must run after _modules is assigned, because the configuration reads the module
             // list to apply the Enabled flags from the config file.
@@ -151,7 +151,7 @@ namespace SyviTec.Model
         /// Only one worker can be busy at a time, so at most one cancellation is requested. The
         /// call is logged even when nothing is running.
         /// </summary>
-        public void StopExtractDataRequre()
+        public void StopExtractDataRequest()
         {
             if (_dataExtractionBgWorker.IsBusy)
                 _dataExtractionBgWorker.CancelAsync();
@@ -209,18 +209,18 @@ namespace SyviTec.Model
 
         private void InitializeBackgroundWorkers()
         {
-            InitializeCancellatedBgWorker(_dataExtractionBgWorker,
+            InitializeCancellableBgWorker(_dataExtractionBgWorker,
                                           InnerExtractData,
                                           OnDataExtractingStatusChanged,
-                                          DateExtractingFinalize);
+                                          DataExtractingFinalize);
 
-            InitializeCancellatedBgWorker(_reportArchiveCreatingBgWorker,
+            InitializeCancellableBgWorker(_reportArchiveCreatingBgWorker,
                                           PackReportFilesToZipArchive,
                                           OnDataExtractingStatusChanged,
                                           CreatingReportArchiveFinalize);
         }
 
-        private void InitializeCancellatedBgWorker(BackgroundWorker bgWorker,
+        private void InitializeCancellableBgWorker(BackgroundWorker bgWorker,
                                                    DoWorkEventHandler doWorkEventHandler,
                                                    ProgressChangedEventHandler progressChangedEventHandler,
                                                    RunWorkerCompletedEventHandler completedEventHandler)
@@ -294,7 +294,7 @@ namespace SyviTec.Model
         /// A cancelled extraction completes without packing a report. Otherwise the archive step
         /// follows, and completion is raised only after that step ends.
         /// </summary>
-        private void DateExtractingFinalize(object sender, RunWorkerCompletedEventArgs e)
+        private void DataExtractingFinalize(object sender, RunWorkerCompletedEventArgs e)
         {
             if (e.Error != null)
                 _exceptions.Add(e.Error);

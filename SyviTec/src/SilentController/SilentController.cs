@@ -15,8 +15,8 @@ namespace SyviTec.SilentController
         public SilentController(MGsiApplication gsiApplication, AppArguments appArguments)
         {
             _gsiApplication = gsiApplication;
-            _gsiApplication.DataExtractingStatusChanged += DataExtrctionProgressChangedEventHandler;
-            _gsiApplication.DataExtractionCompleted += DataExtractionComplteEventHandler;
+            _gsiApplication.DataExtractingStatusChanged += DataExtractionProgressChangedEventHandler;
+            _gsiApplication.DataExtractionCompleted += DataExtractionCompleteEventHandler;
             _appArguments = appArguments;
         }
 
@@ -45,7 +45,7 @@ namespace SyviTec.SilentController
             }
         }
 
-        private void DataExtractionComplteEventHandler(object sender, EventArgs args)
+        private void DataExtractionCompleteEventHandler(object sender, EventArgs args)
         {
             lock (_syncRoot)
             {
@@ -53,7 +53,7 @@ namespace SyviTec.SilentController
             }
         }
 
-        private void DataExtrctionProgressChangedEventHandler(object sender, EventArgs args)
+        private void DataExtractionProgressChangedEventHandler(object sender, EventArgs args)
         {
 
         }
