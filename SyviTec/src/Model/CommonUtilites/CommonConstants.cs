@@ -30,7 +30,7 @@ namespace SyviTec.Model.CommonUtilites
         /// Read from the TEMP environment variable; null when that variable is not defined.
         /// </summary>
         public static readonly string LocalTempPath = global::System.Environment.GetEnvironmentVariable("TEMP");
-        public static readonly string CommonDoucments = global::System.Environment.GetFolderPath(global::System.Environment.SpecialFolder.Personal);
+        public static readonly string MyDocuments = global::System.Environment.GetFolderPath(global::System.Environment.SpecialFolder.Personal);
         /// <summary>
         /// Parent of the local application data folder, so the layout of that folder decides which
         /// folder this is.

@@ -94,10 +94,10 @@ namespace SyviTec.Model.CommonUtilites.StandardClassesExtensions
         /// <summary>
         /// Matches of all patterns are joined in pattern order; duplicates are kept.
         /// </summary>
-        public static IEnumerable<string> GetFilesByPattern(IEnumerable<string> patterns, SearchOption searchOptionrOption = SearchOption.TopDirectoryOnly)
+        public static IEnumerable<string> GetFilesByPattern(IEnumerable<string> patterns, SearchOption searchOption = SearchOption.TopDirectoryOnly)
         {
             List<string> pathsList = new List<string>();
-            patterns.ToList().ForEach(pattern => pathsList.AddRange(GetFilesByPattern(pattern, searchOptionrOption)));
+            patterns.ToList().ForEach(pattern => pathsList.AddRange(GetFilesByPattern(pattern, searchOption)));
 
             return pathsList;
         }
@@ -106,14 +106,14 @@ namespace SyviTec.Model.CommonUtilites.StandardClassesExtensions
         /// Method searches files by pattern with * and ? characters.
         /// </summary>
         /// <param name="pattern">c:\test\win\*.exe</param>
-        /// <param name="searchOptionrOption"></param>
+        /// <param name="searchOption"></param>
         /// <returns></returns>
-        public static IEnumerable<string> GetFilesByPattern(this string pattern, SearchOption searchOptionrOption = SearchOption.TopDirectoryOnly)
+        public static IEnumerable<string> GetFilesByPattern(this string pattern, SearchOption searchOption = SearchOption.TopDirectoryOnly)
         {
             // The directory part may hold wildcards itself; every matching folder is searched for
             // the file part.
             string containingDir = GetDirectoryOfFile(pattern);
-            IEnumerable<string> dirPathsCollection = GetDirectoriesByPattern(containingDir, searchOptionrOption);
+            IEnumerable<string> dirPathsCollection = GetDirectoriesByPattern(containingDir, searchOption);
             string filePattern = GetFileName(pattern);
             List<string> filePaths = new List<string>();
 
@@ -122,7 +122,7 @@ namespace SyviTec.Model.CommonUtilites.StandardClassesExtensions
                 try
                 {
                     //Non-Existance of Folder will throw  DirectoryNotFoundException or FileNotFoundException
-                    filePaths.AddRange(Directory.GetFiles(basePath, filePattern, searchOptionrOption));
+                    filePaths.AddRange(Directory.GetFiles(basePath, filePattern, searchOption));
                 }
                 catch (Exception ex)
                 {
@@ -139,7 +139,7 @@ namespace SyviTec.Model.CommonUtilites.StandardClassesExtensions
         /// A pattern without separators gets a trailing one, so it splits into the name plus an
         /// empty last part.
         /// </summary>
-        public static IEnumerable<string> GetDirectoriesByPattern(string dirPattern, SearchOption searchOptionrOption = SearchOption.TopDirectoryOnly)
+        public static IEnumerable<string> GetDirectoriesByPattern(string dirPattern, SearchOption searchOption = SearchOption.TopDirectoryOnly)
         {
             if (!IsFileNameContainsPathsSeparators(dirPattern))
             {
@@ -150,18 +150,18 @@ namespace SyviTec.Model.CommonUtilites.StandardClassesExtensions
             string[] pathParts = dirPattern.Split(GetDirSeparator(dirPattern));
             var resultDirs = new List<string>();
 
-            InnerGetDirectoriesByPattern(pathParts[0], pathParts, 1, resultDirs, searchOptionrOption);
+            InnerGetDirectoriesByPattern(pathParts[0], pathParts, 1, resultDirs, searchOption);
 
             return resultDirs;
         }
 
         /// <summary>
-        /// Walks the path parts one level at a time, expanding the wildcard of part cNum inside
+        /// Walks the path parts one level at a time, expanding the wildcard of part partIndex inside
         /// basePath. An empty part matches every subfolder, but only with AllDirectories. Errors
         /// are logged per folder, so one unreadable folder does not stop the others.
         /// </summary>
         private static void InnerGetDirectoriesByPattern(
-            string basePath, string[] pathParts, int cNum, List<string> resultDirs, SearchOption searchOptionrOption = SearchOption.TopDirectoryOnly)
+            string basePath, string[] pathParts, int partIndex, List<string> resultDirs, SearchOption searchOption = SearchOption.TopDirectoryOnly)
         {
             try
             {
@@ -170,9 +170,9 @@ namespace SyviTec.Model.CommonUtilites.StandardClassesExtensions
                 basePath += Path.DirectorySeparatorChar; //Add slash for diectrection search.
                 string[] directories;
 
-                if (String.IsNullOrEmpty(pathParts[cNum]))
+                if (String.IsNullOrEmpty(pathParts[partIndex]))
                 {
-                    if (searchOptionrOption == SearchOption.TopDirectoryOnly)
+                    if (searchOption == SearchOption.TopDirectoryOnly)
                     {
                         return;
                     }
@@ -181,14 +181,14 @@ namespace SyviTec.Model.CommonUtilites.StandardClassesExtensions
                 }
                 else
                 {
-                    directories = Directory.GetDirectories(basePath, pathParts[cNum]);
+                    directories = Directory.GetDirectories(basePath, pathParts[partIndex]);
                 }
 
                 foreach (string dir in directories)
                 {
                     try
                     {
-                        if (IsThisLevelOfDirHierarchyLast(pathParts, cNum, searchOptionrOption))
+                        if (IsThisLevelOfDirHierarchyLast(pathParts, partIndex, searchOption))
                         {
                             resultDirs.Add(dir);
                         }
@@ -196,7 +196,7 @@ namespace SyviTec.Model.CommonUtilites.StandardClassesExtensions
                         {
                             // The search option is not passed on, so deeper levels use
                             // TopDirectoryOnly.
-                            InnerGetDirectoriesByPattern(dir, pathParts, cNum + 1, resultDirs);
+                            InnerGetDirectoriesByPattern(dir, pathParts, partIndex + 1, resultDirs);
                         }
                     }
                     catch (Exception ex)
@@ -212,16 +212,16 @@ namespace SyviTec.Model.CommonUtilites.StandardClassesExtensions
         }
 
         /// <summary>
-        /// True when cNum is the last part; with TopDirectoryOnly also when the next part is empty
+        /// True when partIndex is the last part; with TopDirectoryOnly also when the next part is empty
         /// or is a final "*".
         /// </summary>
-        private static bool IsThisLevelOfDirHierarchyLast(string[] pathParts, int cNum, SearchOption searchOptionrOption)
+        private static bool IsThisLevelOfDirHierarchyLast(string[] pathParts, int partIndex, SearchOption searchOption)
         {
-            int nextIndex = cNum + 1;
-            // When cNum is the last index the first test short-circuits, so pathParts[nextIndex]
+            int nextIndex = partIndex + 1;
+            // When partIndex is the last index the first test short-circuits, so pathParts[nextIndex]
             // is never read out of range.
-            if (cNum == pathParts.Length - 1 || ((String.IsNullOrEmpty(pathParts[nextIndex]) ||
-                    (pathParts[nextIndex] == "*" && nextIndex == pathParts.Length - 1)) && searchOptionrOption == SearchOption.TopDirectoryOnly))
+            if (partIndex == pathParts.Length - 1 || ((String.IsNullOrEmpty(pathParts[nextIndex]) ||
+                    (pathParts[nextIndex] == "*" && nextIndex == pathParts.Length - 1)) && searchOption == SearchOption.TopDirectoryOnly))
             {
                 return true;
             }
@@ -502,7 +502,7 @@ namespace SyviTec.Model.CommonUtilites.StandardClassesExtensions
         /// Up to 5 attempts one second apart, so a locked file can cost about 5 seconds. Errors are
         /// never thrown to the caller.
         /// </summary>
-        private static readonly TimeSpan DeleteFileAttempPollingInterval = TimeSpan.FromSeconds(1);
+        private static readonly TimeSpan DeleteFileAttemptPollingInterval = TimeSpan.FromSeconds(1);
         private const int MaxAttemptToDeleteFileCount = 5;
 
         public static void TryDeleteFile(string filePath)
@@ -527,7 +527,7 @@ namespace SyviTec.Model.CommonUtilites.StandardClassesExtensions
                     Logger.WriteLog("Delete file \"{0}\". Attempt with number {1} failed with exception {2}", filePath, cycleNum, ex);
                     Logger.WriteSeparator();
                     // Sleeps after the last failed attempt too, before giving up.
-                    Thread.Sleep(DeleteFileAttempPollingInterval);
+                    Thread.Sleep(DeleteFileAttemptPollingInterval);
                 }
             }
         }

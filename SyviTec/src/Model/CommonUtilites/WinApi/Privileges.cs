@@ -15,7 +15,7 @@ namespace SyviTec.Model.CommonUtilites.WinApi
         /// Enables the named privilege on this process's token; throws Win32Exception with the last
         /// error from whichever step failed first.
         /// </summary>
-        public static void TakePrivilegies(string privilege)
+        public static void TakePrivileges(string privilege)
         {
             nint hToken;
             // One LUID slot, matching PrivilegeCount = 1 below.

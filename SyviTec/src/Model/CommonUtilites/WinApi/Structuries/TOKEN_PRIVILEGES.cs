@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 namespace SyviTec.Model.CommonUtilites.WinApi.Structuries
 {
     /// <summary>
-    /// Holds one privilege, the count that Privileges.TakePrivilegies sets.
+    /// Holds one privilege, the count that Privileges.TakePrivileges sets.
     /// </summary>
     [StructLayout(LayoutKind.Sequential)]
     public struct TOKEN_PRIVILEGES
