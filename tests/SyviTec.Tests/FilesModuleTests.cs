@@ -43,7 +43,7 @@ namespace SyviTec.Tests
             public string Folder;
             public string Output;
 
-            protected override IEnumerable<string> FilesSearchPathes
+            protected override IEnumerable<string> FilesSearchPaths
             {
                 get { return new[] { Folder }; }
             }

@@ -60,7 +60,7 @@ namespace SyviTec.Tests
         {
             var resources = new ResourceManager("SyviTec.Properties.Resources", typeof(MGsiApplication).Assembly);
 
-            foreach (var name in new[] { "HKLM_IE_DEFAULTS", "HLCU_IE_DEFAULTS" })
+            foreach (var name in new[] { "HKLM_IE_DEFAULTS", "HKCU_IE_DEFAULTS" })
             {
                 var importer = new RegistryTreeImageFromTextImporter { Lines = resources.GetString(name).Split('\n') };
                 var exported = Export(importer.ImportRegistryTreeImage());

@@ -24,6 +24,6 @@ namespace SyviTec.Model.Modules
             setProgressValue(100);
         }
 
-        protected abstract IEnumerable<string> Directiories { get; }
+        protected abstract IEnumerable<string> Directories { get; }
     }
 }

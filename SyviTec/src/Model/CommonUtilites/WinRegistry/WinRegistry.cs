@@ -215,7 +215,7 @@ namespace SyviTec.Model.CommonUtilites.WinRegistry
         /// Проверяет, существует ли полный путь ключа путём открытия
         /// его с правами на запись и возврата результата.
         /// </summary>
-        public static bool KeyAccesible(string keyName)
+        public static bool KeyAccessible(string keyName)
         {
             string subKeyPath = GetSubKeyPath(keyName);
             RegistryKey rootKey = GetRootKey(keyName);

@@ -45,7 +45,7 @@ namespace SyviTec.Model.Modules.BrowsersFeaturesExtrctionModules
         /// <summary>
         /// Метод, отвечающий за получение настроек поиска определённого браузера.
         /// </summary>
-        protected abstract void ExtactSearchOptions();
+        protected abstract void ExtractSearchOptions();
 
         /// <summary>
         /// Метод, отвечающий за копирование данных (в сыром формате) из файлов, которые опрделеяют неподфни
@@ -72,7 +72,7 @@ namespace SyviTec.Model.Modules.BrowsersFeaturesExtrctionModules
             // Each step runs even if an earlier one failed, and all failures are then raised
             // together as one exception.
             InnerExtractData();
-            ThrowIfAnyExceptionsOccured();
+            ThrowIfAnyExceptionsOccurred();
         }
 
         #endregion Overriden members
@@ -84,7 +84,7 @@ namespace SyviTec.Model.Modules.BrowsersFeaturesExtrctionModules
             // Steps run in this fixed order, and each failure is recorded without stopping the
             // steps after it.
             SafeExecute(ExtractHomePage);
-            SafeExecute(ExtactSearchOptions);
+            SafeExecute(ExtractSearchOptions);
             SafeExecute(ExtractNonDefaultSettings);
             SafeExecute(ExtractInstalledExtensions);
         }
@@ -108,7 +108,7 @@ namespace SyviTec.Model.Modules.BrowsersFeaturesExtrctionModules
         /// <summary>
         /// Метод, выполняющий бросок исключения, если во внутреннем списке они имеются
         /// </summary>
-        private void ThrowIfAnyExceptionsOccured()
+        private void ThrowIfAnyExceptionsOccurred()
         {
             if (_innerExceptions.Any())
                 throw new SyviTec.Model.Exceptions.AggregateException("Aggregate exception.", _innerExceptions);

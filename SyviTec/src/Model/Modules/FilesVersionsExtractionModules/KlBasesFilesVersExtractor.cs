@@ -13,7 +13,7 @@ namespace SyviTec.Model.Modules.FilesVersionsExtractionModules
     [Export(typeof(Module))]
     class KlBasesFilesVersExtractor : ProductModulesVersionsExtractorBase
     {
-        protected override IEnumerable<string> FilesSearchPathes
+        protected override IEnumerable<string> FilesSearchPaths
         {
             get
             {
@@ -57,12 +57,12 @@ namespace SyviTec.Model.Modules.FilesVersionsExtractionModules
             // unlikely.
             File.Copy(file, newCommonFilePath);
             Logger.WriteLog("File copied from \"{0}\" to \"{1}\".", file, newCommonFilePath);
-            var retversion = FileVersionInfo.GetVersionInfo(newCommonFilePath).FileVersion;
+            var fileVersion = FileVersionInfo.GetVersionInfo(newCommonFilePath).FileVersion;
             // If reading the version throws, this cleanup line is skipped and the temp copy is
             // left behind.
             PathUtilites.TryDeleteFile(newCommonFilePath);
          
-            return retversion;
+            return fileVersion;
         }
 
         public override string ModuleName

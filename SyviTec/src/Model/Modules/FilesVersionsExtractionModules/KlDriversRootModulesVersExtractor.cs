@@ -10,7 +10,7 @@ namespace SyviTec.Model.Modules.FilesVersionsExtractionModules
     [Export(typeof(Module))]
     public class KlDriversRootModulesVersExtractor : ProductModulesVersionsExtractorBase
     {
-        protected override IEnumerable<string> FilesSearchPathes
+        protected override IEnumerable<string> FilesSearchPaths
         {
             get
             {

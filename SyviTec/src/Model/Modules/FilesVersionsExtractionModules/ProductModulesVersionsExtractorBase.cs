@@ -21,7 +21,7 @@ namespace SyviTec.Model.Modules.FilesVersionsExtractionModules
         /// </summary>
         private readonly string _reportFileLineFormat = @"{0} -> {1}" + Environment.NewLine;
 
-        protected abstract IEnumerable<string> FilesSearchPathes { get; }
+        protected abstract IEnumerable<string> FilesSearchPaths { get; }
 
         protected abstract IEnumerable<string> FilesSearchPatterns { get; }
 
@@ -69,7 +69,7 @@ namespace SyviTec.Model.Modules.FilesVersionsExtractionModules
 
         private void ExtractFilesVersionInfo()
         {
-            ExtractFilesVersionInfo(FilesSearchPathes, FilesSearchPatterns);
+            ExtractFilesVersionInfo(FilesSearchPaths, FilesSearchPatterns);
         }
 
         private void ExtractFilesVersionInfo(IEnumerable<string> searchDirs, IEnumerable<string> searchPatterns)

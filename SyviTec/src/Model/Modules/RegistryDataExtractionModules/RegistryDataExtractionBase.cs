@@ -15,7 +15,7 @@ namespace SyviTec.Model.Modules.RegistryDataExtractionModules
     {
         #region Fields
 
-        private const String RegImageFileExtenstion = ".reg";
+        private const String RegImageFileExtension = ".reg";
 
         #endregion//Fields
 
@@ -36,7 +36,7 @@ namespace SyviTec.Model.Modules.RegistryDataExtractionModules
             {
                 // Example: an ExportFileName of "HKLM_IE_Toolbar" becomes "HKLM_IE_Toolbar.reg" in
                 // the module folder.
-                var fileName = Path.Combine(LogFileBasePath, regInfo.ExportFileName + RegImageFileExtenstion);
+                var fileName = Path.Combine(LogFileBasePath, regInfo.ExportFileName + RegImageFileExtension);
 
                 //если файл с такими именем уже есть, то очищаем его
                 if (System.IO.File.Exists(fileName))

@@ -19,7 +19,7 @@ namespace SyviTec.Model.Modules.BrowsersFeaturesExtrctionModules.GoogleChrome
         /// <summary>
         /// Only the Default profile is read; any other Chrome profiles are not examined.
         /// </summary>
-        public static readonly string ChromDefaultPreferencesBasePath = Path.Combine(CommonConstants.LocalApplicationData, @"Google\Chrome\User Data\Default");
+        public static readonly string ChromeDefaultPreferencesBasePath = Path.Combine(CommonConstants.LocalApplicationData, @"Google\Chrome\User Data\Default");
 
         /// <summary>
         /// Полный путь к файлу, содержащему настройки браузера. Используется для получения:
@@ -27,15 +27,15 @@ namespace SyviTec.Model.Modules.BrowsersFeaturesExtrctionModules.GoogleChrome
         /// 2.Установленных плагинов
         /// 3.Сырого набора файлов для последующего анализа
         /// </summary>
-        public static readonly string ChromePreferencesPath = Path.Combine(ChromDefaultPreferencesBasePath, PrferencesFileName);
+        public static readonly string ChromePreferencesPath = Path.Combine(ChromeDefaultPreferencesBasePath, PreferencesFileName);
 
-        public const string PrferencesFileName = @"Preferences";
+        public const string PreferencesFileName = @"Preferences";
 
         /// <summary>
         /// Полный путь к файлу, содержщащему МАС-адреса настроек браузера. Используется для получения:
         /// 1.Настроек поиска
         /// </summary>
-        public static readonly string ChromeSecurePreferencesPath = Path.Combine(ChromDefaultPreferencesBasePath, SecurePreferencesFileName);
+        public static readonly string ChromeSecurePreferencesPath = Path.Combine(ChromeDefaultPreferencesBasePath, SecurePreferencesFileName);
 
         public const string SecurePreferencesFileName = @"Secure Preferences";
 
@@ -77,7 +77,7 @@ namespace SyviTec.Model.Modules.BrowsersFeaturesExtrctionModules.GoogleChrome
             }
         }
 
-        protected override void ExtactSearchOptions()
+        protected override void ExtractSearchOptions()
         {
             if (PreferencesRoot != null)
             {
@@ -103,7 +103,7 @@ namespace SyviTec.Model.Modules.BrowsersFeaturesExtrctionModules.GoogleChrome
 
         protected override void ExtractNonDefaultSettings()
         {
-            string destinationFileName = System.IO.Path.Combine(LogFileBasePath, PrferencesFileName);
+            string destinationFileName = System.IO.Path.Combine(LogFileBasePath, PreferencesFileName);
             // File.Copy without overwrite throws if the file is already in the output folder, for
             // example from an earlier run.
             System.IO.File.Copy(ChromePreferencesPath, destinationFileName);

@@ -30,9 +30,9 @@ namespace SyviTec.Model.Modules.BrowsersFeaturesExtrctionModules.MicrosoftIntern
 
         private static readonly string HKLM_ObtainedPath = Path.Combine(MGsiCoreEnvironment.DllCachePath, "HKLM_IE_OBTAINED.reg");
 
-        private static readonly string HKCU_DefaultsPath = Path.Combine(MGsiCoreEnvironment.DllCachePath, "HLCU_IE_DEFAULTS.reg");
+        private static readonly string HKCU_DefaultsPath = Path.Combine(MGsiCoreEnvironment.DllCachePath, "HKCU_IE_DEFAULTS.reg");
 
-        private static readonly string HKCU_ObtainedPath = Path.Combine(MGsiCoreEnvironment.DllCachePath, "HLCU_IE_OBTAINED.reg");
+        private static readonly string HKCU_ObtainedPath = Path.Combine(MGsiCoreEnvironment.DllCachePath, "HKCU_IE_OBTAINED.reg");
 
         #endregion
 
@@ -75,12 +75,12 @@ namespace SyviTec.Model.Modules.BrowsersFeaturesExtrctionModules.MicrosoftIntern
             if (secondaryStartPagesPresent)
             {
                 WriteTextToHomepageFile("Secondary start pages:");
-                String secondaryHomePages = GetSeconaryHomePagesString();
+                String secondaryHomePages = GetSecondaryHomePagesString();
                 WriteTextToHomepageFile(secondaryHomePages);
             }
         }
 
-        private static String GetSeconaryHomePagesString()
+        private static String GetSecondaryHomePagesString()
         {
             var valueType = WinRegistry.GetValueType(HKCU_IESettingsRegistryPath, SecondaryStartPagesRegistryValueName);
 
@@ -101,7 +101,7 @@ namespace SyviTec.Model.Modules.BrowsersFeaturesExtrctionModules.MicrosoftIntern
             }
         }
 
-        protected override void ExtactSearchOptions()
+        protected override void ExtractSearchOptions()
         {
 
         }
@@ -115,11 +115,11 @@ namespace SyviTec.Model.Modules.BrowsersFeaturesExtrctionModules.MicrosoftIntern
             String hklmDifferenceFilePath = Path.Combine(LogFileBasePath, "MsIe_HKLM_SettingDifference.txt");
             // The HKLM branch is exported and compared before the HKCU branch, so a failure in the
             // HKLM part means the HKCU difference is not produced.
-            TakeSettingsDifferent(HKLM_DefaultsPath, HKLM_ObtainedPath, hklmDifferenceFilePath);
+            TakeSettingsDifference(HKLM_DefaultsPath, HKLM_ObtainedPath, hklmDifferenceFilePath);
 
             WinRegistry.Export(HKCU_ObtainedPath, CommonMsIeConstants.HKCUMsIeBasePath);
             String hkcuDifferenceFilePath = Path.Combine(LogFileBasePath, "MsIe_HKCU_SettingDifference.txt");
-            TakeSettingsDifferent(HKCU_DefaultsPath, HKCU_ObtainedPath, hkcuDifferenceFilePath);
+            TakeSettingsDifference(HKCU_DefaultsPath, HKCU_ObtainedPath, hkcuDifferenceFilePath);
         }
 
         protected override void ExtractInstalledExtensions()
@@ -137,17 +137,17 @@ namespace SyviTec.Model.Modules.BrowsersFeaturesExtrctionModules.MicrosoftIntern
         private void UnloadMsIeDefaultSettingsToCache()
         {
             File.WriteAllText(HKLM_DefaultsPath, Resources.HKLM_IE_DEFAULTS);
-            File.WriteAllText(HKCU_DefaultsPath, Resources.HLCU_IE_DEFAULTS);
+            File.WriteAllText(HKCU_DefaultsPath, Resources.HKCU_IE_DEFAULTS);
         }
-        private void TakeSettingsDifferent(string defaultSettingsFilePath, string obtainedSettingsFilePath, string differenceFilePath)
+        private void TakeSettingsDifference(string defaultSettingsFilePath, string obtainedSettingsFilePath, string differenceFilePath)
         {
             var obtainedImage = RegistryTreeImage.Import(new RegistryTreeImageFromFileTextImporter(obtainedSettingsFilePath));
             var defaultImage = RegistryTreeImage.Import(new RegistryTreeImageFromFileTextImporter(defaultSettingsFilePath));
 
             // The default image is passed first and the obtained image second.
-            RegistryTreeImage differentImage = RegistryDifference.GetTreeDifference(defaultImage, obtainedImage);
+            RegistryTreeImage differenceImage = RegistryDifference.GetTreeDifference(defaultImage, obtainedImage);
             var exporter = new RegistryTreeImageToFileExporter(differenceFilePath);
-            exporter.ExportRegistryTreeImage(differentImage);
+            exporter.ExportRegistryTreeImage(differenceImage);
         }
         #endregion
     }

@@ -14,7 +14,7 @@ namespace SyviTec.Model.Modules.BrowsersFeaturesExtrctionModules.MozillaFirefox
     {
         #region Fields
 
-        private readonly List<FirefoxPreferencesJsParser> _innerPreferencesJsParserParsers = new List<FirefoxPreferencesJsParser>();
+        private readonly List<FirefoxPreferencesJsParser> _innerPreferencesJsParsers = new List<FirefoxPreferencesJsParser>();
 
 
         #endregion Fields
@@ -31,7 +31,7 @@ namespace SyviTec.Model.Modules.BrowsersFeaturesExtrctionModules.MozillaFirefox
                 {
                     try
                     {
-                        _innerPreferencesJsParserParsers.Add(new FirefoxPreferencesJsParser(prefJsFileName));
+                        _innerPreferencesJsParsers.Add(new FirefoxPreferencesJsParser(prefJsFileName));
                     }
                     catch (FileNotFoundException ex)
                     {
@@ -49,23 +49,23 @@ namespace SyviTec.Model.Modules.BrowsersFeaturesExtrctionModules.MozillaFirefox
 
         protected override void ExtractHomePage()
         {
-            WriteTextToHomepageFile(ExtractSearchOptions("browser.startup.homepage"));
+            WriteTextToHomepageFile(ExtractPreference("browser.startup.homepage"));
         }
 
-        protected override void ExtactSearchOptions()
+        protected override void ExtractSearchOptions()
         {
-            WriteTextToSearchOptionsFile(ExtractSearchOptions("browser.search.selectedEngine"));
+            WriteTextToSearchOptionsFile(ExtractPreference("browser.search.selectedEngine"));
         }
 
         /// <summary>
         /// Used for any preference name, not just search; it builds one line per profile file that
         /// sets the option.
         /// </summary>
-        private string ExtractSearchOptions(string optionName)
+        private string ExtractPreference(string optionName)
         {
             var stringBuilder = new StringBuilder();
 
-            foreach (FirefoxPreferencesJsParser preferencesJsParser in _innerPreferencesJsParserParsers)
+            foreach (FirefoxPreferencesJsParser preferencesJsParser in _innerPreferencesJsParsers)
             {
                 if (preferencesJsParser.user_pref.ContainsKey(optionName))
                 {

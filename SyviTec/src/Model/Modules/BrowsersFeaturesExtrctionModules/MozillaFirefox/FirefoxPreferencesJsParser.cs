@@ -72,8 +72,8 @@ namespace SyviTec.Model.Modules.BrowsersFeaturesExtrctionModules.MozillaFirefox
             string[] splitter = internalLine.Split(new[] { ',' }, 2);
             // A line with no comma leaves only one element, so the value index throws
             // IndexOutOfRangeException.
-            var perfPair = new KeyValuePair<string, string>(ExtractTextFromQuotes(splitter[0]), ExtractTextFromQuotes(splitter[1])); //other item of splitted array - prefVal
-            return perfPair;
+            var prefPair = new KeyValuePair<string, string>(ExtractTextFromQuotes(splitter[0]), ExtractTextFromQuotes(splitter[1])); //other item of splitted array - prefVal
+            return prefPair;
         }
 
         private string ExtractTextFromQuotes(string str)

@@ -71,7 +71,7 @@ namespace SyviTec.Model.Modules.FilesProcessingModules.FilesCollectionModules
                 if (File.Exists(destFilePath))
                 {
                     Logger.WriteLog("File duplicate \"{0}\" at destination folder \"{1}\"", destFilePath, destinationPath);
-                    destFilePath = GetNameForDublicateFile(destFilePath);
+                    destFilePath = GetNameForDuplicateFile(destFilePath);
                     Logger.WriteLog("File rename to {0}.", destFilePath);
                 }
             }
@@ -80,7 +80,7 @@ namespace SyviTec.Model.Modules.FilesProcessingModules.FilesCollectionModules
                 // With the base directory, the source's parent folder name becomes a subfolder.
                 // Two sources with the same parent name and file name are kept apart the same way.
                 destFilePath = GetPathWithBaseDirectory(filePath, destFilePath);
-                if (File.Exists(destFilePath)) destFilePath = GetNameForDublicateFile(destFilePath);
+                if (File.Exists(destFilePath)) destFilePath = GetNameForDuplicateFile(destFilePath);
             }
             File.Copy(filePath, destFilePath, true);
             Logger.WriteLog("Copy file from \"{0}\" to \"{1}\"", filePath, destFilePath);
@@ -105,7 +105,7 @@ namespace SyviTec.Model.Modules.FilesProcessingModules.FilesCollectionModules
             return Path.Combine(directory, Path.GetFileName(destFilePath));
         }
 
-        private string GetNameForDublicateFile(string filePath)
+        private string GetNameForDuplicateFile(string filePath)
         {
             // For example, "prefs.js" becomes "prefs <random name>.js", where the random part
             // comes from GetRandomFileName and contains its own dot.

@@ -23,11 +23,11 @@ namespace SyviTec.Model.Modules.FilesProcessingModules.FilesListCollecting
         {
             get
             {
-                var commonFotderKlData= Path.Combine(CommonConstants.CommonApplicationData, @"Daldario Lab\*");
+                var commonFolderKlData= Path.Combine(CommonConstants.CommonApplicationData, @"Daldario Lab\*");
                 var localKlData = Path.Combine(CommonConstants.ApplicationData, @"Daldario Lab\*");
                 return new List<string>
                 {
-                     commonFotderKlData,
+                     commonFolderKlData,
                      localKlData
                 }.Select(dir => new SearchFileInfo(dir, null, false)).ToList();}
         }
