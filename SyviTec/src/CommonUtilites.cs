@@ -16,10 +16,7 @@ namespace SyviTec
 
         public static string CreateLogsArchivePath(string ext)
         {
-            var fileName = CreateGsiLogName(ext);
-            var path = GetDefaultArchivePath();
-
-            return Path.Combine(path, fileName);
+            return Path.Combine(GetDefaultArchivePath(), CreateGsiLogName(ext));
         }
 
         public static string GetDefaultArchivePath()
@@ -49,9 +46,7 @@ namespace SyviTec
             if (!ext.StartsWith("."))
                 ext = "." + ext;
 
-            reportName += ext;
-
-            return reportName;
+            return reportName + ext;
         }
 
         // ReSharper disable once InconsistentNaming

@@ -110,12 +110,9 @@ namespace SyviTec.Model
 
             Configuration = new MainApplicationConfiguration(this);
             
-            var searcher = new ExportSearcher<Module>();
-            var searchedModules = searcher.Search();
-
             // OrderBy is deferred, so the modules run in ascending Priority order. Every later
             // enumeration of _modules re-sorts the search result.
-            _modules = searchedModules.OrderBy(module => module.Priority);
+            _modules = new ExportSearcher<Module>().Search().OrderBy(module => module.Priority);
 
             // This must run after _modules is assigned, because the configuration reads the module
             // list to apply the Enabled flags from the config file.
@@ -234,11 +231,11 @@ namespace SyviTec.Model
 
         private void InnerExtractData(object sender, DoWorkEventArgs e)
         {
-            var tempPercent = (decimal)0;
+            var tempPercent = 0m;
             // Each module's share of the overall progress is 100 divided by the module count. For
             // example, 4 modules give 25 each, so progress goes 0, 25, 50, 75, 100. A disabled
             // module's share is added when it is skipped.
-            var percentagePerModule = (decimal)ThreadWaitTimeout / _modules.Count();
+            var percentagePerModule = 100m / _modules.Count();
 
             _dataExtractionBgWorker.ReportProgress(Convert.ToInt32(tempPercent));
 

@@ -29,8 +29,7 @@ namespace SyviTec.RegistryImages
             if (!File.Exists(FileName))
                 throw new FileNotFoundException(string.Format("Can't open file \"{0}\"!", FileName));
 
-            string[] lines = File.ReadAllLines(FileName);
-            _textImporter.Lines = lines;
+            _textImporter.Lines = File.ReadAllLines(FileName);
             return _textImporter.ImportRegistryTreeImage();
         }
     }
@@ -145,8 +144,7 @@ namespace SyviTec.RegistryImages
                 // A value line before any key line has no key to attach to, so it throws.
                 if (_lastRegKey != null)
                 {
-                    RegistryValueNode registryValueNode = RegistryValueNode.Parse(line);
-                    _lastRegKey.Values.Add(registryValueNode);
+                    _lastRegKey.Values.Add(RegistryValueNode.Parse(line));
                 }
                 else
                 {

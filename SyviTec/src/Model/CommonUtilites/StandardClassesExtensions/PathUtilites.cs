@@ -29,10 +29,7 @@ namespace SyviTec.Model.CommonUtilites.StandardClassesExtensions
         {
             // Backslash wins when a path holds both kinds of separator, so a mixed path is split
             // only on backslashes.
-            char dirSeparator = GetDirSeparator(filePath);
-            string directory = filePath.BeforeLast(dirSeparator);
-
-            return directory;
+            return filePath.BeforeLast(GetDirSeparator(filePath));
         }
 
         /// <summary>
@@ -40,10 +37,7 @@ namespace SyviTec.Model.CommonUtilites.StandardClassesExtensions
         /// </summary>
         public static string GetFileName(string filePath)
         {
-            char dirSeparator = GetDirSeparator(filePath);
-            string fileName = filePath.AfterLast(dirSeparator);
-
-            return fileName;
+            return filePath.AfterLast(GetDirSeparator(filePath));
         }
 
         public static char GetDirSeparator(string filePath)
@@ -388,9 +382,7 @@ namespace SyviTec.Model.CommonUtilites.StandardClassesExtensions
         public static string GetLastBaseDirectoryForFile(this string filePath)
         {
             // Returns the name of the folder directly holding the path, e.g. C:\a\b\c.txt gives b.
-            string baseDirName = Path.GetDirectoryName(filePath).AfterLast(GetDirSeparator(filePath));
-
-            return baseDirName;
+            return Path.GetDirectoryName(filePath).AfterLast(GetDirSeparator(filePath));
         }
 
         /// <summary>

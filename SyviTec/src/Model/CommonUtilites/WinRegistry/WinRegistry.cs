@@ -191,9 +191,8 @@ namespace SyviTec.Model.CommonUtilites.WinRegistry
                 if (key != null)
                 {
                     var registryKeysList = new List<string> { key.Name };
-                    string[] ss = key.GetSubKeyNames();
-                    foreach (string s in ss)
-                        registryKeysList.AddRange(GetAllRegistryKeyPaths(root + "\\" + s, redirection));
+                    foreach (string subKeyName in key.GetSubKeyNames())
+                        registryKeysList.AddRange(GetAllRegistryKeyPaths(root + "\\" + subKeyName, redirection));
                     return registryKeysList;
                 }
             }
@@ -352,9 +351,8 @@ namespace SyviTec.Model.CommonUtilites.WinRegistry
         {
             var rootKey = GetRootKey(keyName);
             var keyPath = GetSubKeyPath(keyName);
-            rootKey = rootKey.CreateSubKey(keyPath);
 
-            return rootKey;
+            return rootKey.CreateSubKey(keyPath);
         }
 
         /// <summary>
@@ -464,7 +462,7 @@ namespace SyviTec.Model.CommonUtilites.WinRegistry
         /// </summary>
         public static RegistryKey OpenSubKeyIfItExists(string subKey, RegistryKey openKey, bool writable)
         {
-            return openKey = openKey.OpenSubKey(subKey, writable);
+            return openKey.OpenSubKey(subKey, writable);
         }
 
         /// <summary>

@@ -28,7 +28,7 @@ namespace SyviTec.Model.Modules.AvpComModules
             {
                 // The remaining 80% is split evenly across the tools: with 3 tools each step adds
                 // 26.67, giving 47, 73 and 100 after the first 20.
-                decimal progressDistribution = 80/(decimal) avpComPaths.Count();
+                decimal progressDistribution = 80m / avpComPaths.Count();
                 decimal currentProgressPosition = 20;
 
                 foreach (var avpComPath in avpComPaths)

@@ -90,8 +90,7 @@ namespace SyviTec.Model.Modules.AvpComModules
         /// </summary>
         private string GetTempSettingsFile(string profileName)
         {
-            char[] invalidFileNameChar = Path.GetInvalidFileNameChars();            
-            string fileName = profileName.ReplaceAll(invalidFileNameChar, '_');
+            string fileName = profileName.ReplaceAll(Path.GetInvalidFileNameChars(), '_');
             return Path.Combine(CommonConstants.LocalTempPath, $@"{fileName}_settings.txt");
         }
 

@@ -106,8 +106,7 @@ namespace SyviTec.Model.Modules.FilesProcessingModules
             // A pattern that matches nothing collects nothing and does not create the destination
             // folder.
             if (resultFilesForTemplates.Length == 0) return;
-            string[] copyFiles = resultFilesForTemplates;
-            foreach (string file in copyFiles)
+            foreach (string file in resultFilesForTemplates)
             {
                 // Exclusions are regular expressions matched anywhere in the full path, not file
                 // names. A new Regex is built for every file and pattern pair.

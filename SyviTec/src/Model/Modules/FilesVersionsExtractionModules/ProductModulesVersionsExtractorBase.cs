@@ -63,8 +63,7 @@ namespace SyviTec.Model.Modules.FilesVersionsExtractionModules
 
         protected virtual string GetVersionForFile(string file)
         {
-            FileVersionInfo fvi = FileVersionInfo.GetVersionInfo(file);
-            return fvi.FileVersion;
+            return FileVersionInfo.GetVersionInfo(file).FileVersion;
         }
 
         private void ExtractFilesVersionInfo()
@@ -74,14 +73,12 @@ namespace SyviTec.Model.Modules.FilesVersionsExtractionModules
 
         private void ExtractFilesVersionInfo(IEnumerable<string> searchDirs, IEnumerable<string> searchPatterns)
         {
-            IEnumerable<string> patternsCollection;
             foreach (var searchDir in searchDirs)
             {
                 Logger.WriteLog( "The scope of the \"{0}\" directory", searchDir);
-                // The cast never changes the value. Patterns are enumerated again for every search
-                // directory, so a lazy sequence is rebuilt each time.
-                patternsCollection = (searchPatterns as string[]) ?? searchPatterns;
-                foreach (string pattern in patternsCollection)
+                // Patterns are enumerated again for every search directory, so a lazy sequence is
+                // rebuilt each time.
+                foreach (string pattern in searchPatterns)
                 {
                     var startScanPath = searchDir + @"\" + pattern;
                     var filesByPattern = startScanPath.GetFilesByPattern(FilesSearchOptions).ToArray();

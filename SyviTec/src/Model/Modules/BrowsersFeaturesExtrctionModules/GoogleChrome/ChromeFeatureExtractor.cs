@@ -132,8 +132,7 @@ namespace SyviTec.Model.Modules.BrowsersFeaturesExtrctionModules.GoogleChrome
                         // Extensions with no manifest name are skipped.
                         if (descriptionToken != null)
                         {
-                            var pluginDescription = descriptionToken.Value<string>();
-                            WriteTextToPluginsFile(pluginDescription);
+                            WriteTextToPluginsFile(descriptionToken.Value<string>());
                         }
 
                     }
@@ -174,8 +173,7 @@ namespace SyviTec.Model.Modules.BrowsersFeaturesExtrctionModules.GoogleChrome
             if (File.Exists(filePath))
             {
                 Logger.WriteLog("File \"{0}\" found.", filePath);
-                var preferencesFileContent = File.ReadAllText(filePath);
-                return JObject.Parse(preferencesFileContent);
+                return JObject.Parse(File.ReadAllText(filePath));
             }
             else
             {

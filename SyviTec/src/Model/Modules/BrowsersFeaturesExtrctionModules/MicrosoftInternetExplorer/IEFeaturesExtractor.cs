@@ -75,8 +75,7 @@ namespace SyviTec.Model.Modules.BrowsersFeaturesExtrctionModules.MicrosoftIntern
             if (secondaryStartPagesPresent)
             {
                 WriteTextToHomepageFile("Secondary start pages:");
-                String secondaryHomePages = GetSecondaryHomePagesString();
-                WriteTextToHomepageFile(secondaryHomePages);
+                WriteTextToHomepageFile(GetSecondaryHomePagesString());
             }
         }
 
@@ -146,8 +145,7 @@ namespace SyviTec.Model.Modules.BrowsersFeaturesExtrctionModules.MicrosoftIntern
 
             // The default image is passed first and the obtained image second.
             RegistryTreeImage differenceImage = RegistryDifference.GetTreeDifference(defaultImage, obtainedImage);
-            var exporter = new RegistryTreeImageToFileExporter(differenceFilePath);
-            exporter.ExportRegistryTreeImage(differenceImage);
+            new RegistryTreeImageToFileExporter(differenceFilePath).ExportRegistryTreeImage(differenceImage);
         }
         #endregion
     }

@@ -42,8 +42,7 @@ namespace SyviTec.Model.Modules.BrowsersFeaturesExtrctionModules.MozillaFirefox
         /// </summary>
         public static IEnumerable<string> GetPrefJsFiles()
         {
-            IEnumerable<string> filesByPattern = (FirefoxCommonConstants.FFProfilesPath + @"\*\" + FirefoxCommonConstants.PrefsSearchPattern).GetFilesByPattern();
-            return filesByPattern;
+            return (FirefoxCommonConstants.FFProfilesPath + @"\*\" + FirefoxCommonConstants.PrefsSearchPattern).GetFilesByPattern();
         }
 
         protected override bool IncludeBaseDirectory { get { return true; } }

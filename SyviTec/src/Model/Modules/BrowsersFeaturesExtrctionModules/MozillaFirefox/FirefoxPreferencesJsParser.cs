@@ -38,8 +38,7 @@ namespace SyviTec.Model.Modules.BrowsersFeaturesExtrctionModules.MozillaFirefox
             get
             {
                 // Reads the whole file on each property access. The result is not cached.
-                IEnumerable<string> prefFileLines= File.ReadAllLines(JSFileName);
-                return ParseLinesToUserPrefs(prefFileLines);
+                return ParseLinesToUserPrefs(File.ReadAllLines(JSFileName));
             }
         }
 
@@ -72,8 +71,7 @@ namespace SyviTec.Model.Modules.BrowsersFeaturesExtrctionModules.MozillaFirefox
             string[] splitter = internalLine.Split(new[] { ',' }, 2);
             // A line with no comma leaves only one element, so the value index throws
             // IndexOutOfRangeException.
-            var prefPair = new KeyValuePair<string, string>(ExtractTextFromQuotes(splitter[0]), ExtractTextFromQuotes(splitter[1])); //other item of splitted array - prefVal
-            return prefPair;
+            return new KeyValuePair<string, string>(ExtractTextFromQuotes(splitter[0]), ExtractTextFromQuotes(splitter[1])); //other item of splitted array - prefVal
         }
 
         private string ExtractTextFromQuotes(string str)
